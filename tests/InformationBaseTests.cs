@@ -37,7 +37,7 @@ namespace Siemens.Automation.CompatibilityCheck.Tests
 		}
 
 		[Fact]
-		public void StrictestReactionGivesCaptionAndListsOnlyItsPairs()
+		public void StrictestReactionListsOnlyItsPairs()
 		{
 			using (var installation = new Installation())
 			{

@@ -34,6 +34,13 @@ namespace Siemens.Automation.CompatibilityCheck.Tests
 			return compressed.ToArray();
 		}
 
+		private static void AddEntry(ZipArchive archive, string name, string xml)
+		{
+			byte[] compressed = Compress(xml);
+			using (Stream entry = archive.CreateEntry(name).Open())
+				entry.Write(compressed, 0, compressed.Length);
+		}
+
 		[Fact]
 		public void MpkEntriesAreReadAndLooseFilesWin()
 		{
@@ -42,15 +49,8 @@ namespace Siemens.Automation.CompatibilityCheck.Tests
 				installation.AddProduct("Editor_V13", "Editor", "V13");
 				using (var archive = new ZipArchive(File.Create(Path.Combine(installation.ProductVersionPath, "Products.mpk")), ZipArchiveMode.Create))
 				{
-					foreach (string xml in new[] { Installation.ProductXml("Editor_V13", "Packed", "V0"), Installation.ProductXml("Runtime_V14", "Runtime", "V14") })
-					{
-						string name = xml.Contains("Editor") ? "Editor_V13.xml" : "Runtime_V14.xml";
-						using (Stream entry = archive.CreateEntry(name).Open())
-						{
-							byte[] compressed = Compress(xml);
-							entry.Write(compressed, 0, compressed.Length);
-						}
-					}
+					AddEntry(archive, "Editor_V13.xml", Installation.ProductXml("Editor_V13", "Packed", "V0"));
+					AddEntry(archive, "Runtime_V14.xml", Installation.ProductXml("Runtime_V14", "Runtime", "V14"));
 				}
 
 				var products = new InstalledProducts(installation.Root);
