@@ -93,18 +93,13 @@ namespace Siemens.Automation.CompatibilityCheck.Tests
 		[Fact]
 		public void MatchesTakesThePairInEitherOrderAndTheSameReactionOnly()
 		{
-			using (var installation = new Installation())
-			{
-				installation.AddProduct("Editor_V13", "Editor", "V13");
-				installation.AddProduct("Runtime_V14", "Runtime", "V14");
+			var statement = new CompatibilityStatement(new PortalIncompatibilities(CultureInfo.InstalledUICulture), Products("Editor_V13", "Runtime_V14"));
+			Incompatibility found = Assert.Single(statement.Incompatibilities);
 
-				Incompatibility found = Assert.Single(PortalStatement(installation).Incompatibilities);
-
-				Assert.True(found.Matches(new Incompatibility(Reaction.NoStartup, null, "Runtime_V14", "Editor_V13")));
-				Assert.True(found.Matches(new Incompatibility(Reaction.NoStartup, null, new ProductInfo("Editor_V13", "Editor", "V13"), new ProductInfo("Runtime_V14", null, null))));
-				Assert.False(found.Matches(new Incompatibility(Reaction.PreventInstallation, null, "Editor_V13", "Runtime_V14")));
-				Assert.False(found.Matches(new Incompatibility(Reaction.NoStartup, null, new ProductInfo("Editor_V13", "Editor", "V12"), new ProductInfo("Runtime_V14", null, null))));
-			}
+			Assert.True(found.Matches(new Incompatibility(Reaction.NoStartup, null, "Runtime_V14", "Editor_V13")));
+			Assert.True(found.Matches(new Incompatibility(Reaction.NoStartup, null, new ProductInfo("Editor_V13", "Editor", "V13"), new ProductInfo("Runtime_V14", null, null))));
+			Assert.False(found.Matches(new Incompatibility(Reaction.PreventInstallation, null, "Editor_V13", "Runtime_V14")));
+			Assert.False(found.Matches(new Incompatibility(Reaction.NoStartup, null, new ProductInfo("Editor_V13", "Editor", "V12"), new ProductInfo("Runtime_V14", null, null))));
 		}
 	}
 }
