@@ -21,8 +21,8 @@ namespace Siemens.Automation.CompatibilityCheck
 			: base(reaction, displayMessage)
 		{
 			// The products are cloned so later changes to the caller's objects do not reach the
-			// incompatibility. product1 must not be null, otherwise Clone throws.
-			m_ProductInfo1 = (ProductInfo)product1.Clone();
+			// incompatibility. A null product stays null.
+			m_ProductInfo1 = product1 == null ? null : (ProductInfo)product1.Clone();
 			if (product2 == null)
 				m_ProductInfo2 = null;
 			else

@@ -54,7 +54,7 @@ namespace Siemens.Automation.CompatibilityCheck
 			foreach (IoFileInfo versionXml in productVersionDirectory.GetFiles("*.xml"))
 			{
 				string fileName = versionXml.Name;
-				using (XmlReader xmlReader = XmlReader.Create(versionXml.OpenRead()))
+				using (XmlReader xmlReader = XmlReader.Create(versionXml.OpenRead(), new XmlReaderSettings { CloseInput = true }))
 				{
 					ReadInstalledInfoXml(xmlReader, dependentProducts);
 					alreadyAnalyzedFiles.Add(fileName);
@@ -102,7 +102,8 @@ namespace Siemens.Automation.CompatibilityCheck
 
 			// A missing or non-string "Path" value gives null, which the constructor treats like
 			// an empty path.
-			return registryKey.GetValue("Path") as string;
+			using (registryKey)
+				return registryKey.GetValue("Path") as string;
 		}
 
 		/// <summary>

@@ -93,8 +93,13 @@ namespace Siemens.Automation.CompatibilityCheck.Tests
 		[Fact]
 		public void MatchesTakesThePairInEitherOrderAndTheSameReactionOnly()
 		{
-			var statement = new CompatibilityStatement(new PortalIncompatibilities(CultureInfo.InstalledUICulture), Products("Editor_V13", "Runtime_V14"));
+			var incompatibilities = new PortalIncompatibilities(CultureInfo.InstalledUICulture);
+			var statement = new CompatibilityStatement(incompatibilities, Products("Editor_V13", "Runtime_V14"));
 			Incompatibility found = Assert.Single(statement.Incompatibilities);
+
+			// A later statement on the same information base leaves this finding as it is.
+			new CompatibilityStatement(incompatibilities, Products("Runtime_V14", "Editor_V13"));
+			Assert.Equal("Editor_V13", found.ProductId1);
 
 			Assert.True(found.Matches(new Incompatibility(Reaction.NoStartup, null, "Runtime_V14", "Editor_V13")));
 			Assert.True(found.Matches(new Incompatibility(Reaction.NoStartup, null, new ProductInfo("Editor_V13", "Editor", "V13"), new ProductInfo("Runtime_V14", null, null))));

@@ -56,6 +56,8 @@ namespace Siemens.Automation.CompatibilityCheck.Tests
 				var products = new InstalledProducts(installation.Root);
 
 				Assert.Equal(new[] { "Editor_V13", "Runtime_V14" }, Ids(products));
+				// The loose file is closed again: Mono refuses an exclusive open while a stream is held.
+				new FileStream(Path.Combine(installation.ProductVersionPath, "Editor_V13.xml"), FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
 				Assert.Equal("Editor", products["Editor_V13"].DisplayName);
 				Assert.Equal("Runtime V14", products["Runtime_V14"].FullDisplayName);
 			}

@@ -65,15 +65,13 @@ namespace Siemens.Automation.CompatibilityCheck.InfoBase
 			if (product2 == null)
 				return null;
 
-			// A known incompatibility has precedence over unknownness. The stored instance is
-			// returned and its products are replaced by the given ones with completed display
+			// A known incompatibility has precedence over unknownness. The stored instance stays
+			// unchanged; a copy of it is returned with the given products and completed display
 			// options.
 			Incompatibility incompatibility = SelectSingleIncompatibility(product1.Id, product2.Id);
 			if (incompatibility != null)
 			{
-				incompatibility.ProductInfo1 = ImportInfoBaseDisplayOptions(product1);
-				incompatibility.ProductInfo2 = ImportInfoBaseDisplayOptions(product2);
-				return incompatibility;
+				return new Incompatibility(incompatibility.Reaction, incompatibility.DisplayMessage, ImportInfoBaseDisplayOptions(product1), ImportInfoBaseDisplayOptions(product2));
 			}
 			
 			// Unknownness is reported only when no incompatibility matched.
