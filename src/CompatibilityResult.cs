@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using DictionaryEntry = System.Collections.Generic.KeyValuePair<string, string>;
 using InfoBaseIncompatibilities = Siemens.Automation.CompatibilityCheck.InfoBase.IncompatibilitiesBase;
 
 namespace Siemens.Automation.CompatibilityCheck

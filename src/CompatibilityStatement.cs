@@ -1,4 +1,3 @@
-using System;
 using CultureInfo = System.Globalization.CultureInfo;
 using Assembly = System.Reflection.Assembly;
 using IoPath = System.IO.Path;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using IoPath = System.IO.Path;
 using InfoBaseProductLines = Siemens.Automation.CompatibilityCheck.InfoBase.ProductLines;
 
 namespace Siemens.Automation.CompatibilityCheck

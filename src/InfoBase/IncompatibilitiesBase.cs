@@ -1,9 +1,5 @@
-using System;
 using System.Collections.Generic;
 using System.Globalization;
-using IoFileInfo = System.IO.FileInfo;
-using IoDirectoryInfo = System.IO.DirectoryInfo;
-using IoPath = System.IO.Path;
 
 namespace Siemens.Automation.CompatibilityCheck.InfoBase
 {
