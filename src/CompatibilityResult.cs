@@ -1,4 +1,4 @@
-using InfoBaseIncompatibilities = Siemens.Automation.CompatibilityCheck.InfoBase.IncompatibilitiesBase;
+using InfoBaseIncompatibilitiesBase = Siemens.Automation.CompatibilityCheck.InfoBase.IncompatibilitiesBase;
 
 namespace Siemens.Automation.CompatibilityCheck
 {
@@ -29,7 +29,7 @@ namespace Siemens.Automation.CompatibilityCheck
 		/// <param name="installedProducts">All currently installed products.</param>
 		/// <param name="productsToBeAdded">All products that are about to be installed.</param>
 		/// <param name="productsToBeRemoved">All products that are about to be uninstalled.</param>
-		internal CompatibilityResult(InfoBaseIncompatibilities incompatibilities, ProductInfoList installedProducts, ProductInfoList productsToBeAdded, ProductInfoList productsToBeRemoved)
+		internal CompatibilityResult(InfoBaseIncompatibilitiesBase incompatibilities, ProductInfoList installedProducts, ProductInfoList productsToBeAdded, ProductInfoList productsToBeRemoved)
 		{
 			// Must be computed before the next two calls, which change installedProducts in place.
 			IssuesBeforeInstallation = new CompatibilityStatement(incompatibilities, installedProducts);

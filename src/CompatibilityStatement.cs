@@ -150,12 +150,12 @@ namespace Siemens.Automation.CompatibilityCheck
 			// Caption and text parameter come only from the Incompatibilities class; with any
 			// other information base, or with NoWarning, the caption stays null and the parameter
 			// empty.
-			var portalIncompatibilities = incompatibilities as InfoBaseIncompatibilities;
+			var infoBaseIncompatibilities = incompatibilities as InfoBaseIncompatibilities;
 			string messageTextParameter = string.Empty;
-			if (portalIncompatibilities != null && reaction != Reaction.NoWarning)
+			if (infoBaseIncompatibilities != null && reaction != Reaction.NoWarning)
 			{
-				messageTextParameter = portalIncompatibilities.MessageTextParameter(m_Incompatibilities, reaction);
-				m_DisplayMessageCaption = portalIncompatibilities.DisplayMessageCaption(reaction);
+				messageTextParameter = infoBaseIncompatibilities.MessageTextParameter(m_Incompatibilities, reaction);
+				m_DisplayMessageCaption = infoBaseIncompatibilities.DisplayMessageCaption(reaction);
 			}
 
 			// The chosen message may hold a {0} placeholder for the list of affected products; any

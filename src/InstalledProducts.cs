@@ -4,7 +4,7 @@ using IoPath = System.IO.Path;
 using IoFileInfo = System.IO.FileInfo;
 using IoDirectoryInfo = System.IO.DirectoryInfo;
 using MetaEntry = Siemens.Automation.CompatibilityCheck.MetaAccess.MetaEntry;
-using RegistryHive = Microsoft.Win32.Registry;
+using Registry = Microsoft.Win32.Registry;
 
 namespace Siemens.Automation.CompatibilityCheck
 {
@@ -95,7 +95,7 @@ namespace Siemens.Automation.CompatibilityCheck
 		internal static string ReadInstalledPath()
 		{
 			// The key is read from the LocalMachine hive only.
-			Microsoft.Win32.RegistryKey registryKey = RegistryHive.LocalMachine.OpenSubKey(s_ProductRegistryKey);
+			Microsoft.Win32.RegistryKey registryKey = Registry.LocalMachine.OpenSubKey(s_ProductRegistryKey);
 			if (registryKey == null)
 				return string.Empty;
 

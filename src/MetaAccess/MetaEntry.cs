@@ -22,7 +22,7 @@ namespace Siemens.Automation.CompatibilityCheck.MetaAccess
 		private readonly string m_EntryName;
 		private FileStream m_Stream;
 		private Archive m_Archive;
-		private Stream m_FileStream;
+		private Stream m_ArchivedFileStream;
 		private ZlibDeflateStream m_DeflateStream;
 		private XmlReader m_XmlReader;
 
@@ -88,10 +88,10 @@ namespace Siemens.Automation.CompatibilityCheck.MetaAccess
 				m_Stream = m_FileInfo.OpenRead();
 				m_Archive = new ZipExtractor(new StreamBasedArchive(m_Stream, ArchiveFormat.Zip));
 				ArchivedFile archivedFile = m_Archive.GetFile(m_EntryName);
-				m_FileStream = archivedFile.OpenRead();
+				m_ArchivedFileStream = archivedFile.OpenRead();
 				// The compressed entries use a preset deflate dictionary, so decompression must
 				// use the same bytes, encoded with code page 1252.
-				m_DeflateStream = new ZlibDeflateStream(m_FileStream, new ZlibDeflateDictionary(Encoding.GetEncoding(1252).GetBytes("<./>\r\n")));
+				m_DeflateStream = new ZlibDeflateStream(m_ArchivedFileStream, new ZlibDeflateDictionary(Encoding.GetEncoding(1252).GetBytes("<./>\r\n")));
 				m_XmlReader = XmlReader.Create(m_DeflateStream);
 			}
 			return m_XmlReader;
@@ -109,8 +109,8 @@ namespace Siemens.Automation.CompatibilityCheck.MetaAccess
 			if (m_DeflateStream != null)
 				m_DeflateStream.Dispose();
 
-			if (m_FileStream != null)
-				m_FileStream.Dispose();
+			if (m_ArchivedFileStream != null)
+				m_ArchivedFileStream.Dispose();
 
 			if (m_Archive != null)
 				m_Archive.Dispose();
