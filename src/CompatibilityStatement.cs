@@ -98,7 +98,7 @@ namespace Siemens.Automation.CompatibilityCheck
 		/// </para>
 		/// </remarks>
 		internal CompatibilityStatement(IIncompatibilities incompatibilities, ProductInfoList products, ProductInfoList obligatoryProducts)
-			: this(incompatibilities, products, new Archiving.Private.Func<string, bool>(obligatoryProducts.ContainsId))
+			: this(incompatibilities, products, obligatoryProducts.ContainsId)
 		{
 		}
 

@@ -52,11 +52,10 @@ namespace Siemens.Automation.CompatibilityCheck
 			var dependentProducts = new ProductInfoList();
 			foreach (IoFileInfo versionXml in productVersionDirectory.GetFiles("*.xml"))
 			{
-				string fileName = versionXml.Name;
 				using (XmlReader xmlReader = XmlReader.Create(versionXml.OpenRead(), new XmlReaderSettings { CloseInput = true }))
 				{
 					ReadInstalledInfoXml(xmlReader, dependentProducts);
-					alreadyAnalyzedFiles.Add(fileName);
+					alreadyAnalyzedFiles.Add(versionXml.Name);
 				}
 			}
 

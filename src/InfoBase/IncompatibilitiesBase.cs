@@ -66,9 +66,7 @@ namespace Siemens.Automation.CompatibilityCheck.InfoBase
 			// options.
 			Incompatibility incompatibility = SelectSingleIncompatibility(product1.Id, product2.Id);
 			if (incompatibility != null)
-			{
 				return new Incompatibility(incompatibility.Reaction, incompatibility.DisplayMessage, ImportInfoBaseDisplayOptions(product1), ImportInfoBaseDisplayOptions(product2));
-			}
 			
 			// Unknownness is reported only when no incompatibility matched.
 			bool product1IsUnknown = !ProductLines.IsKnown(product1.Id);
@@ -164,8 +162,7 @@ namespace Siemens.Automation.CompatibilityCheck.InfoBase
 		private Incompatibility SelectSingleIncompatibility(string id1, string id2)
 		{
 			IList<Incompatibility> collectedIncompatibilities = FilterIncompatibilities(id1, id2);
-			int count = collectedIncompatibilities.Count;
-			switch (count)
+			switch (collectedIncompatibilities.Count)
 			{
 				case 0:
 					return null;
